@@ -1,4 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using ZallaLix.App.Classes;
 using ZallaLix.App.Elements;
+using ZallaLix.App.Pages;
+using ZallaLix.App.Pages.Parts.UwpOverview;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -8,6 +15,71 @@ namespace ZallaLix.App.Pages
     public partial class Overview : ContentPage
     {
         private const string RainBarFontFamily = "Segoe WP SemiLight";
+
+        private static readonly Dictionary<string, Color> WarningColors = new Dictionary<string, Color>
+        {
+            ["groen"] = Color.Green,
+            ["geel"] = Color.Yellow,
+            ["oranje"] = Color.Orange,
+            ["rood"] = Color.Red
+        };
+
+        private readonly FetchData fetchData = new FetchData();
+        private readonly Units units = new Units();
+        private readonly TempcolorList tempcolorList = new TempcolorList();
+
+        private string OverviewTitle;
+        private Grid CurrWeatherGrid, PrecipitationForecastStackPanel, WarningsGrid;
+        private ActivityIndicator LoadingIndicator;
+        private Image TempIconImg, WindChillIconImg, PrecipitationIconImg, PressureIconImg, WindIconImg, CurrentWeatherImg;
+        private Label CurrentTemperature, CurrentWindchill, CurrentPrecipitation, CurrentPressure, CurrentWind, CurrentUv;
+        private Label NoPrecipExpected, ShortForecast, WarningHeader, WarningContent;
+        private BoxView RainBar1, RainBar2, RainBar3, RainBar4, RainBar5, RainBar6, RainBar7, RainBar8, RainBar9, RainBar10, RainBar11, RainBar12;
+        private Label RainBarTime1, RainBarTime2, RainBarTime3, RainBarTime4, RainBarTime5, RainBarTime6, RainBarTime7, RainBarTime8, RainBarTime9, RainBarTime10, RainBarTime11, RainBarTime12;
+        private BoxView WarningBoxColor;
+
+        /// <summary>
+        /// Content comes only from the compiled XAML; nothing is set in code.
+        /// </summary>
+        public Overview()
+        {
+            InitializeComponent();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // The location fetches read the stored latitude and longitude, so the place is stored first.
+            await GeoLocation.GpsLocation();
+            await fetchData.FetchDefaultXml(ShowDefaultXml);
+            await fetchData.PrecipitationForecastXml(ShowPrecipitationForecast);
+        }
+
+        private void ShowDefaultXml(Dictionary<string, string> defaultXml)
+        {
+            CurrentTemperature.Text = defaultXml["outsideTemp"] + units.TempUnit();
+            CurrentTemperature.TextColor = tempcolorList.GetTempColor((int)Math.Round(double.Parse(defaultXml["outsideTemp"], CultureInfo.InvariantCulture)));
+            CurrentWindchill.Text = defaultXml["windchill"] + units.TempUnit();
+            CurrentPrecipitation.Text = defaultXml["dailyRain"] + units.PrecipUnit();
+            CurrentPressure.Text = defaultXml["pressure"] + units.PressureUnit();
+            CurrentWind.Text = defaultXml["windSpeed"] + units.WindUnit() + " " + defaultXml["windDirection"];
+            CurrentUv.Text = "UV " + defaultXml["uv"];
+            ShortForecast.Text = defaultXml["short_forecast"];
+            WarningHeader.Text = "Code " + defaultXml["nl_code"];
+            WarningBoxColor.Color = WarningColors[defaultXml["nl_code"]];
+            WarningContent.Text = defaultXml["nl_text"];
+            LoadingIndicator.IsRunning = false;
+            LoadingIndicator.IsVisible = false;
+        }
+
+        private void ShowPrecipitationForecast(List<double> intensities)
+        {
+            var rainBars = new[] { RainBar1, RainBar2, RainBar3, RainBar4, RainBar5, RainBar6, RainBar7, RainBar8, RainBar9, RainBar10, RainBar11, RainBar12 };
+            for (var i = 0; i < rainBars.Length; i++)
+                rainBars[i].HeightRequest = intensities[i];
+            NoPrecipExpected.IsVisible = intensities.Take(rainBars.Length).All(intensity => intensity == 0);
+        }
 
         private void InitializeComponent()
         {
