@@ -98,7 +98,13 @@ namespace AndroidHost
             }
             foreach (var item in ToolbarItems())
                 screen.AppendLine("toolbar item " + item.Text);
-            Describe(((ContentPage)Shown).Content, Names(), 1, screen);
+            var names = Names();
+            foreach (var (element, depth) in Visible(((ContentPage)Shown).Content))
+            {
+                var line = Line(element, names.TryGetValue(element, out var name) ? name + " " : "");
+                if (line != null)
+                    screen.Append(' ', depth * 2).AppendLine(line);
+            }
             return screen.ToString();
         }
 
@@ -128,7 +134,7 @@ namespace AndroidHost
         private Element Find(string textOrName)
         {
             var names = Names();
-            return Visible(((ContentPage)Shown).Content).FirstOrDefault(e => names.TryGetValue(e, out var name) && name == textOrName || e is Button b && b.Text == textOrName)
+            return Visible(((ContentPage)Shown).Content).Select(v => v.Element).FirstOrDefault(e => names.TryGetValue(e, out var name) && name == textOrName || e is Button b && b.Text == textOrName)
                 ?? throw new ArgumentException("nothing called " + textOrName + " on the screen");
         }
 
@@ -142,25 +148,15 @@ namespace AndroidHost
             return names;
         }
 
-        private static IEnumerable<Element> Visible(Element element)
+        /// <summary>The element and its visible descendants, each with its depth.</summary>
+        private static IEnumerable<(Element Element, int Depth)> Visible(Element element, int depth = 1)
         {
             if (element is VisualElement visual && !visual.IsVisible)
                 yield break;
-            yield return element;
+            yield return (element, depth);
             foreach (var child in ((IElementController)element).LogicalChildren)
-                foreach (var descendant in Visible(child))
+                foreach (var descendant in Visible(child, depth + 1))
                     yield return descendant;
-        }
-
-        private static void Describe(Element element, Dictionary<Element, string> names, int depth, StringBuilder screen)
-        {
-            if (element is VisualElement visual && !visual.IsVisible)
-                return;
-            var line = Line(element, names.TryGetValue(element, out var name) ? name + " " : "");
-            if (line != null)
-                screen.Append(' ', depth * 2).AppendLine(line);
-            foreach (var child in ((IElementController)element).LogicalChildren)
-                Describe(child, names, depth + 1, screen);
         }
 
         private static string Line(Element element, string name)
