@@ -97,10 +97,11 @@ namespace ZallaLix.App.Classes
         {
             try
             {
-                // With no address found, FirstOrDefault gives null and the next line throws,
-                // falling back to the stored place without saving the new position.
+                // With no address found, FirstOrDefault gives null and the next line throws, as it
+                // does for an address with no locality (a rural spot), falling back to the stored
+                // place without saving the new position.
                 Plugin.Geolocator.Abstractions.Address geocodeResult = (await CrossGeolocator.Current.GetAddressesForPositionAsync(currPosition)).FirstOrDefault();
-                Application.Current.Properties["place"] = geocodeResult.Locality;
+                Application.Current.Properties["place"] = geocodeResult.Locality ?? throw new InvalidOperationException("The address has no locality.");
                 Application.Current.Properties["country"] = geocodeResult.CountryCode;
                 // Coordinates are stored only after both address fields, so a failure leaves the
                 // earlier coordinates untouched.

@@ -54,12 +54,8 @@ namespace ZallaLix.App.Pages
 
         private async void LocationEntry_Completed(object sender, EventArgs e)
         {
-            // The check mark is only ever shown here; nothing on this page hides it again after an
-            // invalid entry.
-            if (await GeoLocation.ManualLocation(LocationEntry.Text) == true)
-            {
-                ManualLocValidImg.IsVisible = true;
-            }
+            // The check mark shows whether the last completed entry was accepted.
+            ManualLocValidImg.IsVisible = await GeoLocation.ManualLocation(LocationEntry.Text);
         }
 
         private async void GpsIconClicked(object sender, EventArgs e)
@@ -75,7 +71,10 @@ namespace ZallaLix.App.Pages
 
         private async void NavigateToOverview()
         {
-            await Navigation.PushAsync(new MainPage());
+            // Back to the main page under this one, on its Overview tab, instead of stacking a new one.
+            var mainPage = (MainPage)Navigation.NavigationStack[0];
+            mainPage.CurrentPage = mainPage.Children[0];
+            await Navigation.PopToRootAsync();
         }
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Xam.Plugin.Geolocator plug-in: the device's GPS, whose fix is the setting
 // GPS_POSITION="lat,lon" (unset: no fix), and its geocoder, which names the nearest place of the
-// weather stand-in's places.
+// weather stand-in's places, or no locality for a rural spot more than about 10 km from each.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -55,7 +55,8 @@ namespace Plugin.Geolocator
         public Task<IEnumerable<Address>> GetAddressesForPositionAsync(Position position)
         {
             var place = Place.Nearest(position.Latitude, position.Longitude);
-            return Task.FromResult<IEnumerable<Address>>(new[] { new Address { Locality = place.Name, CountryCode = place.Country } });
+            var rural = Math.Abs(place.Lat - position.Latitude) > 0.1 || Math.Abs(place.Lon - position.Longitude) > 0.15;
+            return Task.FromResult<IEnumerable<Address>>(new[] { new Address { Locality = rural ? null : place.Name, CountryCode = place.Country } });
         }
 
         private static Position Fix()

@@ -116,6 +116,7 @@ namespace ZallaLix.App.Tests
             Assert.Equal("Utrecht, NL", GeoLocation.GetStoredLocation());
             Assert.Equal(utrecht.Lat, Application.Current.Properties["latitude"]);
             Assert.Equal(utrecht.Lon, Application.Current.Properties["longitude"]);
+            Assert.DoesNotContain("ManualLocValidImg", host.Do("type LocationEntry Atlantis"));
 
             host.Do("back");
             screen = host.Do("tab Verwachting");
@@ -138,6 +139,10 @@ namespace ZallaLix.App.Tests
             {
                 Assert.Contains("entry LocationEntry \"Maastricht, NL\" disabled", host.Do("tap GpsIcon"));
                 Assert.Equal(50.9, Application.Current.Properties["latitude"]);
+
+                Environment.SetEnvironmentVariable("GPS_POSITION", "51.5,6.5");
+                Assert.Contains("entry LocationEntry \"Maastricht, NL\" disabled", host.Do("tap GpsIcon"));
+                Assert.Equal("Maastricht, NL", GeoLocation.GetStoredLocation());
             }
             finally
             {
