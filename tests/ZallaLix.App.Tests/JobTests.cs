@@ -179,7 +179,7 @@ namespace ZallaLix.App.Tests
             host.Do("back");
             screen = host.Do("tap Kopje koffie");
             Assert.Contains("page: Kopje koffie", screen);
-            Assert.Contains("webview EmbeddedRadarMap https://pay.rain-radar.example", screen);
+            Assert.Contains("webview EmbeddedPaymentPage https://pay.rain-radar.example", screen);
         }
     }
 }
