@@ -29,7 +29,7 @@ namespace ZallaLix.App.Pages
         private readonly TempcolorList tempcolorList = new TempcolorList();
 
         private string OverviewTitle;
-        private Grid CurrWeatherGrid, PrecipitationForecastStackPanel, WarningsGrid;
+        private Grid CurrWeatherGrid, PrecipitationForecastGrid, WarningsGrid;
         private ActivityIndicator LoadingIndicator;
         private Image TempIconImg, WindChillIconImg, PrecipitationIconImg, PressureIconImg, WindIconImg, CurrentWeatherImg;
         private Label CurrentTemperature, CurrentWindchill, CurrentPrecipitation, CurrentPressure, CurrentWind, CurrentUv;
@@ -167,17 +167,17 @@ namespace ZallaLix.App.Pages
             // Precipitation forecast
             contentStack.Children.Add(CreateHeading("neerslagverwachting"));
 
-            PrecipitationForecastStackPanel = new Grid
+            PrecipitationForecastGrid = new Grid
             {
                 HeightRequest = 150,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 Margin = new Thickness(0, 0, 0, 10)
             };
-            PrecipitationForecastStackPanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(20) });
+            PrecipitationForecastGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(20) });
             for (var i = 0; i < 12; ++i)
-                PrecipitationForecastStackPanel.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(8, GridUnitType.Star) });
-            PrecipitationForecastStackPanel.RowDefinitions.Add(new RowDefinition { Height = new GridLength(125) });
-            PrecipitationForecastStackPanel.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25) });
+                PrecipitationForecastGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(8, GridUnitType.Star) });
+            PrecipitationForecastGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(125) });
+            PrecipitationForecastGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(25) });
 
             NoPrecipExpected = new Label
             {
@@ -189,7 +189,7 @@ namespace ZallaLix.App.Pages
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalTextAlignment = TextAlignment.Center
             };
-            AddToGrid(PrecipitationForecastStackPanel, NoPrecipExpected, 0, 0, columnSpan: 14);
+            AddToGrid(PrecipitationForecastGrid, NoPrecipExpected, 0, 0, columnSpan: 14);
 
             var precipLegendImg = new Image
             {
@@ -198,7 +198,7 @@ namespace ZallaLix.App.Pages
                 HorizontalOptions = LayoutOptions.Start,
                 VerticalOptions = LayoutOptions.End
             };
-            AddToGrid(PrecipitationForecastStackPanel, precipLegendImg, 0, 0);
+            AddToGrid(PrecipitationForecastGrid, precipLegendImg, 0, 0);
 
             RainBar1 = AddRainBar(1);
             RainBar2 = AddRainBar(2);
@@ -226,7 +226,7 @@ namespace ZallaLix.App.Pages
             RainBarTime11 = AddRainBarTime(11, "+55", 2);
             RainBarTime12 = AddRainBarTime(12, "+60", 2);
 
-            contentStack.Children.Add(PrecipitationForecastStackPanel);
+            contentStack.Children.Add(PrecipitationForecastGrid);
 
             // Short term forecast
             contentStack.Children.Add(CreateHeading("korte termijn"));
@@ -279,7 +279,7 @@ namespace ZallaLix.App.Pages
             // so a larger HeightRequest grows the bar upward.
             var rainBarStack = new StackLayout { VerticalOptions = LayoutOptions.End, Children = { rainBar } };
             // Column 0 holds the legend, so bars use columns 1 to 12.
-            AddToGrid(PrecipitationForecastStackPanel, rainBarStack, 0, column);
+            AddToGrid(PrecipitationForecastGrid, rainBarStack, 0, column);
             return rainBar;
         }
 
@@ -291,7 +291,7 @@ namespace ZallaLix.App.Pages
                 FontSize = 12,
                 FontFamily = RainBarFontFamily
             };
-            AddToGrid(PrecipitationForecastStackPanel, rainBarTime, 1, column, columnSpan: columnSpan);
+            AddToGrid(PrecipitationForecastGrid, rainBarTime, 1, column, columnSpan: columnSpan);
             return rainBarTime;
         }
 
