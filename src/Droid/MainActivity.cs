@@ -39,7 +39,7 @@ namespace ZallaLix.App.Droid
             var toolbar = FindViewById<Android.Support.V7.Widget.Toolbar>(Resource.Id.toolbar);
             // The toolbar only exists after LoadApplication, so the seasonal background is applied
             // last.
-            toolbar.SetBackgroundDrawable(GetDrawable(SetAndroidHeader()));
+            toolbar.SetBackgroundDrawable(GetDrawable(GetAndroidHeader()));
         }
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Android.Content.PM.Permission[] grantResults)
         {
@@ -51,7 +51,7 @@ namespace ZallaLix.App.Droid
         /// Picks the header by calendar month using the device's local time, e.g. March to May is
         /// spring and December to February is winter.
         /// </summary>
-        private int SetAndroidHeader()
+        private int GetAndroidHeader()
         {
             var now = DateTime.Now;
 
