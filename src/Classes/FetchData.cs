@@ -128,7 +128,7 @@ namespace ZallaLix.App.Classes
                     "wind_speed", "wind_dir" };
                 // Each tag's values are stored under the tag plus its position, e.g. "date0",
                 // "date1", so the count per tag follows the response.
-                foreach (string Tag in new List<string>(XmlTags))
+                foreach (string Tag in XmlTags)
                 {
                     XmlNodeList xnList = xmlDoc.GetElementsByTagName(Tag);
                     // nested forloop due to multiple XmlTags (each tag has 5 results). Result keys  are formatted with index (ex. "date0")

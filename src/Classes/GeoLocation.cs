@@ -108,8 +108,7 @@ namespace ZallaLix.App.Classes
                 Application.Current.Properties["latitude"] = currPosition.Latitude;
                 Application.Current.Properties["longitude"] = currPosition.Longitude;
 
-                string currLocation = geocodeResult.Locality + ", " + geocodeResult.CountryCode;
-                return currLocation;
+                return geocodeResult.Locality + ", " + geocodeResult.CountryCode;
             }
             catch
             {

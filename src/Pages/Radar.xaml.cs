@@ -75,10 +75,9 @@ namespace ZallaLix.App.Pages
 
         private async void RadarLayerIconClicked(object sender, EventArgs e)
         {
-            Popup radarPopup = new Popup();
             // Pushed with the popup plugin, so it overlays the radar instead of replacing the
             // page.
-            await Navigation.PushPopupAsync(radarPopup);
+            await Navigation.PushPopupAsync(new Popup());
         }
 
         private void RefreshPage()

@@ -60,8 +60,7 @@ namespace ZallaLix.App.Pages
 
         private async void GpsIconClicked(object sender, EventArgs e)
         {
-            string location = await GeoLocation.GpsLocation();
-            LocationEntry.Text = location;
+            LocationEntry.Text = await GeoLocation.GpsLocation();
         }
 
         private void ShowAppInfo()
